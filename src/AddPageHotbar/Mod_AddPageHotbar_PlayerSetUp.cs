@@ -1,0 +1,20 @@
+using HarmonyLib;
+using Oc.Item.Data;
+using Oc.Item.UI;
+using System;
+
+namespace AddPageHotbar
+{
+    [HarmonyPatch(typeof(OcPlCharacterManager))]
+    public class Patch_OcPlCharacterManager
+    {
+
+        public static Action saveHooker;
+
+        public static void SaveCharacter()
+        {
+
+            saveHooker?.Invoke();
+        }
+    }
+}
