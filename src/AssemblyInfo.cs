@@ -258,8 +258,10 @@ namespace AddPageHotbar
                         tempData = dataList[tempSaveData.currentInventoryType][tempSaveData.currentInventoryCellIndex];
                         assignHotkeyDataList[i, j] = tempAssignHotKeyData = new AssignHotKeyData();
                         tempAssignHotKeyData.skillID = -1;
-                        tempAssignHotKeyData.item = tempData.cellStackInBoxList[tempSaveData.currentInventoryCellStackIndex].item;
-                        tempAssignHotKeyData.inventoryStackType = (InventoryStackType)tempSaveData.currentInventoryType;
+                        //装備スロットのアイテムはスロットから取得し、装備として登録する（切替時は装備スロットから先に検索される）
+                        bool equipmentSlot = tempSaveData.currentInventoryType == (int)InventoryStackType.EQUIPMENT_SLOT;
+                        tempAssignHotKeyData.item = equipmentSlot ? tempData.cell.stack.item : tempData.cellStackInBoxList[tempSaveData.currentInventoryCellStackIndex].item;
+                        tempAssignHotKeyData.inventoryStackType = equipmentSlot ? InventoryStackType.EQUIPMENT : (InventoryStackType)tempSaveData.currentInventoryType;
                         
 
                     }
@@ -467,9 +469,9 @@ namespace AddPageHotbar
                         && inventoryCell.cell.stack.item == targetItem))
                     {
                         saveData.skillID = -1;
-                        saveData.currentInventoryType = (int)stackType;
-                        saveData.currentInventoryCellIndex = cellHashIndex;
-                        saveData.currentInventoryCellStackIndex = stackBoxIndex;
+                        saveData.currentInventoryType = (int)InventoryStackType.EQUIPMENT_SLOT;
+                        saveData.currentInventoryCellIndex = stackBoxIndex;
+                        saveData.currentInventoryCellStackIndex = -1;
                         saveData.currentPage = hotKeyPage;
                         saveData.currentHotkeySlotIndex = hotKeySlotIndex;
                         return saveData;

@@ -142,4 +142,22 @@ public class PageTests : IDisposable
         Ctrl(1);
         Assert.Equal("- Wood - - - - - - - -", Slots());
     }
+
+    [Fact]
+    public void AnEquippedItemOnAPageComesBackAfterSaveAndLoad()
+    {
+        NewWorld();
+        OcPlayer.Equip("Sword");
+        Load();
+        Ctrl(2);
+        OcPlayer.Hotkey(0, "Sword");
+        Ctrl(1);
+        Save();
+
+        NewWorld();
+        OcPlayer.Equip("Sword");
+        Load();
+        Ctrl(2);
+        Assert.Equal("Sword - - - - - - - - -", Slots());
+    }
 }
