@@ -25,20 +25,20 @@ namespace AddPageHotbar
             var harmony = new Harmony(pGuid);
 
             var target = AccessTools.Method(typeof(Oc.OcPlCharacterManager), nameof(Oc.OcPlCharacterManager.SaveCharacter));
-            var postfix = AccessTools.Method(typeof(Patch_OcPlCharacterManager), nameof(Patch_OcPlCharacterManager.SaveCharacter));
-            harmony.Patch(target, postfix: new HarmonyMethod(postfix));
+            var patch = AccessTools.Method(typeof(Patch_OcPlCharacterManager), nameof(Patch_OcPlCharacterManager.SaveCharacter));
+            harmony.Patch(target, postfix: new HarmonyMethod(patch));
 
             target = AccessTools.Method(typeof(Oc.Item.OcItemStack), nameof(Oc.Item.OcItemStack.DoTake));
-            postfix = AccessTools.Method(typeof(PatchOcItemStack), nameof(PatchOcItemStack.DoTake));
-            harmony.Patch(target, postfix: new HarmonyMethod(postfix));
+            patch = AccessTools.Method(typeof(PatchOcItemStack), nameof(PatchOcItemStack.DoTake));
+            harmony.Patch(target, postfix: new HarmonyMethod(patch));
 
             target = AccessTools.Method(typeof(Oc.Item.UI.OcItemUI_InventoryMng), nameof(Oc.Item.UI.OcItemUI_InventoryMng.LoadSaveData));
-            postfix = AccessTools.Method(typeof(PatchOcItemUI_InventoryMng), nameof(PatchOcItemUI_InventoryMng.LoadSaveData));
-            harmony.Patch(target, postfix: new HarmonyMethod(postfix));
+            patch = AccessTools.Method(typeof(PatchOcItemUI_InventoryMng), nameof(PatchOcItemUI_InventoryMng.LoadSaveData));
+            harmony.Patch(target, postfix: new HarmonyMethod(patch));
 
             target = AccessTools.Method(typeof(Oc.Item.UI.OcItemUI_HotkeyMng), nameof(Oc.Item.UI.OcItemUI_HotkeyMng.TryUse));
-            postfix = AccessTools.Method(typeof(Patch_OcItemUI_HotkeyMng), nameof(Patch_OcItemUI_HotkeyMng.TryUseCanceler));
-            harmony.Patch(target,prefix: new HarmonyMethod(postfix));
+            patch = AccessTools.Method(typeof(Patch_OcItemUI_HotkeyMng), nameof(Patch_OcItemUI_HotkeyMng.TryUseCanceler));
+            harmony.Patch(target,prefix: new HarmonyMethod(patch));
 
         }
     }
