@@ -7,7 +7,7 @@ using DG.Tweening;
 
 namespace AddPageHotbar
 {
-    [BepInPlugin("AddPageHotbar.mod.craftopia.modauthor", "AddPageHotbar", "1.0.1")]
+    [BepInPlugin(pGuid, pName, pVersion)]
     [BepInProcess("Craftopia.exe")]
     public class AddPageHotbar : BaseUnityPlugin
     {
