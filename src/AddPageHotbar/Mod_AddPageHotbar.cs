@@ -26,7 +26,7 @@ namespace AddPageHotbar
             {
                 AddPageHotbarInputObjectHelper.Mod_AddPageHotbarItemStackListSaveData sampleSaveData = inputObjectHelper.ConvertToSaveData();
 
-                OcSaveManager.Inst.Save("Mod_AddPageHotbar_Data", sampleSaveData);
+                OcSaveManager.Inst.Save(AddPageHotbar.saveDataKey, sampleSaveData);
 
             };
 
@@ -46,7 +46,7 @@ namespace AddPageHotbar
             GameObject gameObject = null;
             Vector2 imageSize = new Vector2();
             LayoutElement layoutElement = null;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < AddPageHotbar.PAGE_MAX; i++)
             {
                 gameObject = new GameObject("AddHotbarInfo_" + i);
                 gameObject.transform.SetParent(inputObject.transform);
