@@ -24,16 +24,16 @@ namespace AddPageHotbar
 
             Patch_OcPlCharacterManager.saveHooker = () =>
             {
-                AddPageHotbarInputObjectHelper.Mod_AddPageHotbarItemStackListSaveData sampleSaveData = inputObjectHelper.ConvertToSaveData();
+                AddPageHotbarInputObjectHelper.Mod_AddPageHotbarItemStackListSaveData saveData = inputObjectHelper.ConvertToSaveData();
 
-                OcSaveManager.Inst.Save(AddPageHotbar.saveDataKey, sampleSaveData);
+                OcSaveManager.Inst.Save(AddPageHotbar.saveDataKey, saveData);
 
             };
 
             OcItemUI_Cell_Hotkey cellHotkey = OcItemUI_HotkeyMng.Inst.hotkeyList.GetCellHotkey(9);
 
-            inputObject.gameObject.transform.position = OcItemUI_HotkeyMng.Inst.transform.position;
-            inputObject.gameObject.transform.localPosition += new Vector3(OcItemUI_HotkeyMng.Inst.transform.GetComponent<RectTransform>().sizeDelta.x + 280, 0, 0);
+            inputObject.transform.position = OcItemUI_HotkeyMng.Inst.transform.position;
+            inputObject.transform.localPosition += new Vector3(OcItemUI_HotkeyMng.Inst.transform.GetComponent<RectTransform>().sizeDelta.x + 280, 0, 0);
 
             inputObject.AddComponent<RectTransform>();
 
