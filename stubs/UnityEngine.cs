@@ -51,7 +51,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         // As in Unity, the new component's Awake runs at once; the transform is there from the start.
         public T AddComponent<T>() where T : Component, new()
