@@ -114,30 +114,22 @@ namespace AddPageHotbar
             int x = assignHotkeyDataList.GetLength(0);
             int y = assignHotkeyDataList.GetLength(1);
 
-            int mainGetCount = -1;
-            int subGetCount = -1;
             AssignHotKeyData itemStackData = null;
-            Mod_AddPageHotbarItemStackSaveData saveData;
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < y; j++)
                 {
-                    mainGetCount = i;
-                    subGetCount = j;
-                    itemStackData = assignHotkeyDataList[mainGetCount, subGetCount];
+                    itemStackData = assignHotkeyDataList[i, j];
                     if (itemStackData == null)
                     {
                         //データに空きを検出
 
-                        saveData = CreateMod_AddPageHotbarItemStackSaveData();
-                        array[mainGetCount, subGetCount] = saveData;
+                        array[i, j] = CreateMod_AddPageHotbarItemStackSaveData();
                     }
                     else
                     {
-                        saveData = SerchInventoryAndCreateSaveData(itemStackData.item
-                            , itemStackData.inventoryStackType, mainGetCount, subGetCount, itemStackData.skillID);
-
-                        array[mainGetCount, subGetCount] = saveData;
+                        array[i, j] = SerchInventoryAndCreateSaveData(itemStackData.item
+                            , itemStackData.inventoryStackType, i, j, itemStackData.skillID);
                     }
 
 
