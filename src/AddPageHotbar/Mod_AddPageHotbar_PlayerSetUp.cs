@@ -1,4 +1,5 @@
 using HarmonyLib;
+using Oc;
 using Oc.Item.Data;
 using Oc.Item.UI;
 using System;
